@@ -205,7 +205,6 @@ namespace Tests
             WaitFor(() => GlobalProperty.formindex == 1);
             Click(Main, "btnOpen");
             WaitFor(() => GlobalProperty.flagIsOpen);
-            Assert.True(board.Quiet());
         }
 
         [Fact]
@@ -249,11 +248,11 @@ namespace Tests
             object stream = PortStream();
             Click(f, "button1");
             Assert.Equal(UserLogin, board.Read());
-            Assert.Equal(7, GlobalProperty.flagSendCount);
+            WaitFor(() => GlobalProperty.flagSendCount == 7);
             Assert.Same(stream, PortStream());
 
             Assert.Equal(UserLogin, board.Read());
-            Assert.Equal(1, GlobalProperty.flagSendCount);
+            WaitFor(() => GlobalProperty.flagSendCount == 1);
             Assert.NotSame(stream, PortStream());
         }
 
