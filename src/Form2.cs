@@ -225,6 +225,7 @@ namespace WindowsFormsApplication1
             {
                 GlobalProperty.flagheart = true;
                 GlobalProperty.formindex = 1;
+                GlobalProperty.timerProcess.Enabled = false;
                 GlobalProperty.fmain.timer1_start();
                 this.Close();
             }

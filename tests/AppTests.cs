@@ -140,9 +140,13 @@ namespace Tests
         public void CancelClosesTheDialogAndResumesTheHeartbeat()
         {
             Form2 f = Open("btnUser");
+            Click(f, "button1");
+            Assert.Equal(UserLogin, board.Read());
             Click(f, "button2");
             AssertBackToMain();
             Assert.False(Get(() => f.Visible));
+            Open("btnUser");
+            Assert.True(board.Quiet() && board.Quiet());
         }
 
         [Fact]
