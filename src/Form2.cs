@@ -243,10 +243,9 @@ namespace WindowsFormsApplication1
 
         private void getHeartData()
         {
-            byte[] sdata = { (byte)0x01, 0x03, 0x00, 0x00, 0x00, 0x08, 0x00, 0x00 };
+            byte[] sdata = { 0x01, 0x03, 0x00, 0x00, 0x00, 0x08, 0x00, 0x00 };
             sdata[0] = GlobalProperty.flagStation;
-            uint crc = 0;
-            crc = GlobalProperty.CRC16(sdata, 0, 5);
+            uint crc = GlobalProperty.CRC16(sdata, 0, 5);
             sdata[6] = (byte)(crc & 0xff);
             sdata[7] = (byte)(crc >> 8);
             comm_SendData(sdata, 8);
@@ -254,10 +253,8 @@ namespace WindowsFormsApplication1
 
         private void getPasswordData()
         {
-            byte[] sdata = { (byte)0x01, 0x06, 0x00, 0x01, 0x08, 0x3A, 0x00, 0x00 };
+            byte[] sdata = { 0x01, 0x06, 0x00, 0x01, 0x08, 0x3A, 0x00, 0x00 };
 
-            int pwd = password;
-            uint crc = 0;
             sdata[0] = GlobalProperty.flagStation;
             if (ptype == 1)   //user
             {
@@ -267,9 +264,9 @@ namespace WindowsFormsApplication1
             {
                 sdata[3] = 0x02;
             }
-            sdata[4] = (byte)(pwd >> 8);
-            sdata[5] = (byte)(pwd & 0xff);
-            crc = GlobalProperty.CRC16(sdata, 0, 5);
+            sdata[4] = (byte)(password >> 8);
+            sdata[5] = (byte)(password & 0xff);
+            uint crc = GlobalProperty.CRC16(sdata, 0, 5);
             sdata[6] = (byte)(crc & 0xff);
             sdata[7] = (byte)(crc >> 8);
             comm_SendData(sdata, 8);
@@ -277,10 +274,9 @@ namespace WindowsFormsApplication1
 
         private void getPassword()
         {
-            byte[] sdata = { (byte)0x01, 0x03, 0x00, 0x1B, 0x00, 0x01, 0x00, 0x00 };
-            uint crc = 0;
+            byte[] sdata = { 0x01, 0x03, 0x00, 0x1B, 0x00, 0x01, 0x00, 0x00 };
             sdata[0] = GlobalProperty.flagStation;
-            crc = GlobalProperty.CRC16(sdata, 0, 5);
+            uint crc = GlobalProperty.CRC16(sdata, 0, 5);
             sdata[6] = (byte)(crc & 0xff);
             sdata[7] = (byte)(crc >> 8);
             comm_SendData(sdata, 8);
@@ -288,18 +284,15 @@ namespace WindowsFormsApplication1
 
         private string getMD5pwd(string ss)
         {
-            string pwd = "";
             byte[] str = System.Text.Encoding.Default.GetBytes(ss);
             MD5 md5 = new MD5CryptoServiceProvider();
             byte[] temp = md5.ComputeHash(str);
-            pwd = BitConverter.ToString(temp);
-            return pwd.Replace("-", "");
+            return BitConverter.ToString(temp).Replace("-", "");
         }
 
         private string upPassword(string ss)
         {
-            string pwd = "";
-            return pwd;
+            return "";
         }
 
         private void saveIni(string ss)

@@ -112,7 +112,7 @@ namespace WindowsFormsApplication1
                     {
                         break;
                     }
-                    if (CRC16(buf, 0, size - 3) != (uint)(buf[size - 2] | buf[size - 1] << 8))
+                    if (CRC16(buf, 0, size - 3) != (buf[size - 2] | buf[size - 1] << 8))
                     {
                         len = 0;
                         break;
